@@ -53,6 +53,19 @@ public static class Scenes
 		}
 	}
 
+	public static void Wait (float seconds)
+	{
+		Run ((int) Math.Round (seconds * 60f));
+	}
+
+	// A left click at a screen point, for one frame.
+	public static void Click (float x, float y)
+	{
+		Input.mousePosition = new Vector3 (x, y, 0f);
+		Input.clicked = true;
+		Run (1);
+	}
+
 	// A ring's radius: how far its first point lies from the object.
 	public static float Radius (GameObject g)
 	{
@@ -114,13 +127,11 @@ public static class Scenes
 			KeyCode key;
 			if (command == "wait" && words.Length == 2 && float.TryParse (words[1], out x))
 			{
-				Run ((int) Math.Round (x * 60f));
+				Wait (x);
 			}
 			else if (command == "click" && words.Length == 3 && float.TryParse (words[1], out x) && float.TryParse (words[2], out y))
 			{
-				Input.mousePosition = new Vector3 (x, y, 0f);
-				Input.clicked = true;
-				Run (1);
+				Click (x, y);
 			}
 			else if ((command == "press" || command == "hold" || command == "release") && words.Length == 2 && Enum.TryParse (words[1], true, out key))
 			{

@@ -28,18 +28,6 @@ public class GameTests
 		return Engine.scene.Select (g => g.GetComponent<T> ()).First (c => c != null);
 	}
 
-	private static void Wait (float seconds)
-	{
-		Scenes.Run ((int) System.Math.Round (seconds * 60f));
-	}
-
-	private static void Click (float x, float y)
-	{
-		Input.mousePosition = new Vector3 (x, y, 0f);
-		Input.clicked = true;
-		Scenes.Run (1);
-	}
-
 	private static void Press (KeyCode key)
 	{
 		Input.pressed.Add (key);
@@ -68,7 +56,7 @@ public class GameTests
 		Time.timeScale = 0f;
 		Scenes.Run (1);
 		Assert.Equal (1f, Time.timeScale);
-		Click (0f, 0f);
+		Scenes.Click (0f, 0f);
 		Assert.Equal ("Main", Scenes.level);
 	}
 
@@ -84,10 +72,10 @@ public class GameTests
 		Assert.Equal (2.4, Scenes.Radius (test.gameObject), 3);
 		Assert.Equal (lr.GetPosition (0).x, lr.GetPosition (14).x, 3);
 		Assert.Equal (lr.GetPosition (0).y, lr.GetPosition (14).y, 3);
-		Wait (3.1f);
+		Scenes.Wait (3.1f);
 		float radius = Scenes.Radius (test.gameObject);
 		Assert.InRange (radius, 39.7f, 40.01f);
-		Wait (1f);
+		Scenes.Wait (1f);
 		Assert.Equal (radius, Scenes.Radius (test.gameObject));
 	}
 
@@ -96,7 +84,7 @@ public class GameTests
 	{
 		GameObject slow = Wave (8, 0f);
 		GameObject fast = Wave (8, 1f);
-		Wait (3f);
+		Scenes.Wait (3f);
 		LineRenderer lr = slow.GetComponent<LineRenderer> ();
 		Assert.Equal (9, lr.numPositions);
 		Assert.Equal (0.5, System.Math.Atan2 (lr.GetPosition (0).y - 1f, lr.GetPosition (0).x - 1f), 3);
@@ -106,11 +94,11 @@ public class GameTests
 		{
 			gsm.currentState = state;
 			float radius = Scenes.Radius (slow);
-			Wait (8f);
+			Scenes.Wait (8f);
 			Assert.Equal (radius, Scenes.Radius (slow));
 		}
 		gsm.currentState = GSM.States.Intro;
-		Wait (7.1f);
+		Scenes.Wait (7.1f);
 		Assert.DoesNotContain (fast, Engine.scene);
 		Assert.Contains (slow, Engine.scene);
 	}
@@ -123,7 +111,7 @@ public class GameTests
 		gap.transform.position = generator.transform.position;
 		gap.GetComponent<SingleWave> ().isInterval = true;
 		gap.GetComponent<SingleWave> ().targetSpawner = spawner.gameObject;
-		Wait (2f);
+		Scenes.Wait (2f);
 		Assert.All (gap.GetComponent<LineRenderer> ().colorGradient.alphaKeys, k => Assert.Equal (0f, k.alpha));
 		Assert.Single (Waves (null), w => w.isInterval);
 	}
@@ -133,16 +121,16 @@ public class GameTests
 	{
 		generator.genSpeed = 0.5f;
 		generator.rotateOffset = 0.25f;
-		Wait (0.45f);
+		Scenes.Wait (0.45f);
 		Assert.Empty (Waves (spawner.gameObject));
-		Wait (0.1f);
+		Scenes.Wait (0.1f);
 		SingleWave first = Assert.Single (Waves (spawner.gameObject));
 		Assert.Equal ((24, 1f, 0.25f, false), (first.segNum, first.speedPercent, first.rotateOffset, first.isInterval));
-		Wait (3.2f);
+		Scenes.Wait (3.2f);
 		Assert.Equal (new[] { false, false, false, true, false, false, true }, Waves (spawner.gameObject).Select (w => w.isInterval));
 		gsm.currentState = GSM.States.Spawn;
 		Time.timeScale = 0.2f;
-		Wait (8f);
+		Scenes.Wait (8f);
 		Assert.Equal (10, Waves (spawner.gameObject).Count);
 		Assert.DoesNotContain (Waves (spawner.gameObject).Skip (7), w => w.isInterval);
 	}
@@ -150,28 +138,28 @@ public class GameTests
 	[Fact]
 	public void TheIntroRunsOnClicksAndGapsThroughSpawnToRunning ()
 	{
-		Click (0f, 0f);
-		Click (9f, 9f);
-		Click (9f, 9f);
+		Scenes.Click (0f, 0f);
+		Scenes.Click (9f, 9f);
+		Scenes.Click (9f, 9f);
 		Assert.Equal (2, gsm.introStep);
 		Assert.Contains (generator.gameObject, Engine.scene);
 		for (int i = 0; i < 600 && !Waves (spawner.gameObject).Any (w => w.isInterval); i++)
 		{
 			Scenes.Run (1);
 		}
-		Wait (0.65f);
+		Scenes.Wait (0.65f);
 		Assert.Equal (2, gsm.introStep);
-		Wait (0.1f);
+		Scenes.Wait (0.1f);
 		Assert.Equal (3, gsm.introStep);
-		Click (9f, 9f);
-		Click (9f, 9f);
+		Scenes.Click (9f, 9f);
+		Scenes.Click (9f, 9f);
 		Assert.Equal (4, gsm.introStep);
-		Wait (4f);
+		Scenes.Wait (4f);
 		Assert.Equal (5, gsm.introStep);
 		Assert.Equal (GSM.States.Intro, gsm.currentState);
-		Click (9f, 9f);
+		Scenes.Click (9f, 9f);
 		Assert.Equal (GSM.States.Spawn, gsm.currentState);
-		Click (9f, 9f);
+		Scenes.Click (9f, 9f);
 		Assert.Equal (GSM.States.Running, gsm.currentState);
 	}
 
@@ -196,12 +184,12 @@ public class GameTests
 	{
 		AudioSource audio = gsm.GetComponent<AudioSource> ();
 		gsm.currentState = GSM.States.Running;
-		Click (9f, 9f);
+		Scenes.Click (9f, 9f);
 		Assert.Equal ((0, false), (gsm.clickNum, audio.isPlaying));
-		Click (4f, 3f);
+		Scenes.Click (4f, 3f);
 		Assert.Equal ((1, true, GSM.States.Running), (gsm.clickNum, audio.isPlaying, gsm.currentState));
 		Assert.DoesNotContain (spawner.gameObject, Engine.scene);
-		Click (0f, 0f);
+		Scenes.Click (0f, 0f);
 		Assert.Equal ((2, GSM.States.Win), (gsm.clickNum, gsm.currentState));
 		Assert.DoesNotContain (generator.gameObject, Engine.scene);
 	}
