@@ -87,7 +87,7 @@ public class RippleGen : MonoBehaviour
 
 	public void Resonated()
 	{
-		GameObject clone = Instantiate (sWave, transform.position, transform.rotation) as GameObject;
+		GameObject clone = Instantiate (sWave, transform.position, transform.rotation);
 		clone.GetComponent<SingleWave> ().segNum = segNum;
 		clone.GetComponent<SingleWave> ().speedPercent = speedPercent;
 		clone.GetComponent<SingleWave> ().rotateOffset = rotateOffset;
